@@ -144,7 +144,7 @@ public class Mod : BaseUnityPlugin {
 					// Seed with Options.lines empty lines so the removal in Player_Update always
 					// has a full first line to drop; the counter column gets three spaces to match
 					// its "000" width.
-					texts[i] = new StringBuilder(string.Concat(Enumerable.Repeat(i == 0 ? "\r\n   " : "\r\n ", Options.lines.Value)));
+					texts[i] = new StringBuilder(string.Concat(Enumerable.Repeat(Environment.NewLine + (i == 0 ? "   " : " "), Options.lines.Value)));
 				}
 				FSprite sprite = new FSprite("Futile_White", true) {
 					alpha = Mathf.Max(Options.opacity.Value*0.6f, 0.2f),
@@ -207,10 +207,10 @@ public class Mod : BaseUnityPlugin {
 				texts[5].AppendLine(currentTick.thrw ? "T" : " ");
 				texts[6].AppendLine(currentTick.mp ? "M" : " ");
 				for (int i = 0; i < labels.Length; i++) {
-					// Each line added by AppendLine is the text plus "\r\n": 3 chars for the
-					// counter column, 1 for the others, so removing 5 or 3 from the front drops
+					// Each line added by AppendLine is the text plus Environment.NewLine: 3 chars for
+					// the counter column, 1 for the others, so removing that many from the front drops
 					// the oldest line and keeps the line count fixed at the seeded length.
-					texts[i].Remove(0, (i == 0) ? 5 : 3);
+					texts[i].Remove(0, ((i == 0) ? 3 : 1) + Environment.NewLine.Length);
 					labels[i].text = texts[i].ToString();
 				}
 			}
