@@ -131,7 +131,7 @@ public class Mod : BaseUnityPlugin {
 			// trackedPlayer, gets a log.
 			if (Options.enabled.Value && trackedPlayer == null && self.AI == null) {
 				trackedPlayer = self;
-				for (int i = 0; i < 7; i++) {
+				for (int i = 0; i < labels.Length; i++) {
 					labels[i] = new FLabel(RWCustom.Custom.GetFont(), "") {
 						isVisible = true,
 						x = Options.posX.Value + (i - 2.5f)*(15*1f),
