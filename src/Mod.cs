@@ -134,7 +134,7 @@ public class Mod : BaseUnityPlugin {
 				for (int i = 0; i < labels.Length; i++) {
 					labels[i] = new FLabel(RWCustom.Custom.GetFont(), "") {
 						isVisible = true,
-						x = Options.posX.Value + (i - 2.5f)*(15*1f),
+						x = Options.posX.Value + (i - 2.5f)*15,
 						y = Options.posY.Value,
 						alpha = Options.opacity.Value,
 						alignment = FLabelAlignment.Right,
