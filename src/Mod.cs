@@ -146,7 +146,7 @@ public class Mod : BaseUnityPlugin {
 					// its "000" width.
 					texts[i] = new StringBuilder(string.Concat(Enumerable.Repeat(Environment.NewLine + (i == 0 ? "   " : " "), Options.lines.Value)));
 				}
-				FSprite sprite = new FSprite("Futile_White", true) {
+				handle = new FSprite("Futile_White", true) {
 					alpha = Mathf.Max(Options.opacity.Value*0.6f, 0.2f),
 					color = Color.white,
 					x = Options.posX.Value,
@@ -155,7 +155,6 @@ public class Mod : BaseUnityPlugin {
 					height = 100,
 					isVisible = false,
 				};
-				handle = sprite;
 
 				world.game.cameras[0].ReturnFContainer("HUD").AddChild(handle);
 				for (int i = 0; i < labels.Length; i++) {
